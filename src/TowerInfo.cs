@@ -444,7 +444,7 @@ public class TowerInfo : MonoBehaviour
     /// equal. Example: value 3 gives 9/2=4, (15*5)*2 = 150; value 1 gives 0, so 30. mult is 5 for
     /// laser length.
     /// </summary>
-    public int getStatsLvlValue(int value, int mult)
+    public int getStatsLvlValue(int value, int mult = 1)
     {
         return ((15 * (value * value / 2 + 1)) + (15 * (value * value / 2 + 1))) * mult;
     }
