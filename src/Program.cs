@@ -128,7 +128,7 @@ public class Program
     {
         const int steps = 5;
         Vector2 centre = new Vector2(Screen.width / 2f, Screen.height / 2f);
-        float apart = 300, step = d / steps;
+        float apart = Math.Max(300, 100 - d), step = d / steps;
         for (int i = 1; i <= steps; i++)
         {
             Vector2 half = new Vector2((apart + step * i) / 2, 0), move = new Vector2(step / 2, 0);
