@@ -46,7 +46,7 @@ public class Program
             switch (words[0])
             {
                 case "click":
-                    Button button = UnityEngine.Object.FindObjectsOfType<Button>().FirstOrDefault(b => b.name == rest);
+                    Button button = UnityEngine.Object.FindObjectsOfType<Button>().FirstOrDefault(b => b.name == rest && inSight(b.transform));
                     if (button == null) return "no active button " + rest + "\n";
                     Engine.Frame(() => button.onClick.Invoke());
                     return "";
@@ -182,6 +182,11 @@ public class Program
         {
             walk(root, 0, (t, depth) =>
             {
+                if (!inSight(t))
+                {
+                    if (t.GetComponent<Animator>().GetBool("cant")) sb.Append("cant\n");
+                    return false;
+                }
                 Text text = t.GetComponent<Text>();
                 if (text != null && text.text != "") sb.Append(t.name + ": " + text.text + "\n");
                 InputField input = t.GetComponent<InputField>();
@@ -189,6 +194,7 @@ public class Program
                 if (t.GetComponent<Button>() != null) sb.Append("[" + t.name + "]" + (t.GetComponent<Image>().color.a < 1 ? " dimmed" : "") + "\n");
                 Slider slider = t.GetComponent<Slider>();
                 if (slider != null) sb.Append(t.name + " = " + slider.value.ToString("0.##") + "/" + slider.maxValue.ToString("0.##") + "\n");
+                return true;
             });
         }
         return sb.ToString();
@@ -202,9 +208,20 @@ public class Program
         if (from.Length == 0) return "no active object " + name + "\n";
         foreach (Transform root in from)
         {
-            walk(root, 0, (t, depth) => sb.Append(new string(' ', depth * 2) + t.name + "\n"));
+            walk(root, 0, (t, depth) => sb.Append(new string(' ', depth * 2) + t.name + "\n") != null);
         }
         return sb.ToString();
+    }
+
+    /// <summary>
+    /// The tower info panel is out of sight until its Animator shows it, and a refused build button
+    /// plays "cant" in place of its button.
+    /// </summary>
+    private static bool inSight(Transform t)
+    {
+        Animator animator = t.GetComponent<Animator>();
+        if (animator != null && (animator.GetBool("cant") || t.GetComponent<TowerInfoCamUI>() != null && !animator.GetBool("show"))) return false;
+        return t.parent == null || inSight(t.parent);
     }
 
     private static Transform[] roots()
@@ -212,9 +229,10 @@ public class Program
         return UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null).ToArray();
     }
 
-    private static void walk(Transform t, int depth, Action<Transform, int> visit)
+    /// <summary>Visits t and, where visit says so, its active children.</summary>
+    private static void walk(Transform t, int depth, Func<Transform, int, bool> visit)
     {
-        visit(t, depth);
+        if (!visit(t, depth)) return;
         for (int i = 0; i < t.childCount; i++)
         {
             if (t.GetChild(i).gameObject.activeSelf) walk(t.GetChild(i), depth + 1, visit);

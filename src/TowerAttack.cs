@@ -134,9 +134,8 @@ public class TowerAttack : MonoBehaviour
                 // even if no attack follows. A tick gives 15 when StartGame.isCompany is set and 5
                 // otherwise.
                 ti.addexp(StartGame.isCompany ? 15 : 5);
-                // A destroyed enemy compares equal to null in Unity. Only the first entry is
-                // checked, and only one null is removed per tick.
-                if (enemies[0] == null) enemies.Remove(enemies[0]);
+                // A destroyed enemy compares equal to null in Unity; every such entry is removed.
+                enemies.RemoveAll(e => e == null);
                 // Removing the dead entry can empty the list. Skip the tick then, because
                 // enemies[0] would throw.
                 if (enemies.Count == 0) continue;

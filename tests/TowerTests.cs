@@ -1,0 +1,190 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>Building, fighting, the tower menu, upgrades, level-ups, elements and the laser.</summary>
+public class TowerTests
+{
+    private static Program build(Program game, params int[] cells)
+    {
+        for (int i = 0; i < cells.Length; i += 2)
+        {
+            game.run("tap " + cells[i] + " " + cells[i + 1]);
+            game.run("click Build");
+            game.run("wait 0.5");
+        }
+        return game;
+    }
+
+    private static TowerInfo tower(int col, int row)
+    {
+        return GameObject.Find("tower" + col + row).GetComponent<TowerInfo>();
+    }
+
+    private static bool waitFor(Program game, Func<bool> done, float seconds = 30)
+    {
+        for (int i = 0; i < seconds * 50 && !done(); i++)
+        {
+            game.run("wait 0.02");
+        }
+        return done();
+    }
+
+    /// <summary>Taps the tower, opens its level-up menu, chooses and accepts.</summary>
+    private static void levelUp(Program game, int col, int row, int choice)
+    {
+        TowerInfo ti = tower(col, row);
+        ti.addexp(ti.expToLvlUp);
+        game.run("tap " + col + " " + row);
+        game.run("wait 0.5");
+        Assert.Contains("[LvlUp]\n", game.run("show"));
+        game.run("click LvlUp");
+        game.run("wait 0.5");
+        Assert.DoesNotContain("[Accept]", game.run("show"));
+        game.run("click Choice" + choice);
+        game.run("click Accept");
+        game.run("wait 1");
+    }
+
+    [Fact]
+    public void buildCostsFiftyRefusesSpawnAndClosingCellsAndEnemiesReplan()
+    {
+        Program game = Game.start("click Free", "wait 0.1", "click Wave", "wait 1");
+        AI enemy = UnityEngine.Object.FindObjectOfType<Movement>().GetComponent<AI>();
+        Assert.Contains(new Vector2(1, -6), enemy.path);
+        build(game, 1, 6);
+        Assert.Equal(250, Money.value);
+        Assert.Equal('T', game.run("show").Split('\n')[6][1]);
+        Assert.DoesNotContain(new Vector2(1, -6), enemy.path);
+
+        game.run("tap 0 3");
+        string refused = game.run("show");
+        Assert.Contains("cant", refused);
+        Assert.DoesNotContain("[Build]", refused);
+        game.run("wait 1");
+        game.run("tap 1 3");
+        Assert.Contains("no active button Build", game.run("click Build"));
+        game.run("wait 1");
+        Assert.DoesNotContain("cant", game.run("show"));
+
+        Money.value = 40;
+        game.run("tap 5 5");
+        Assert.Contains("[Build] dimmed", game.run("show"));
+        game.run("click Build");
+        Assert.Equal(40, Money.value);
+        Assert.Equal(new[] { 'S', '.' }, new[] { game.run("show").Split('\n')[3][0], game.run("show").Split('\n')[5][5] });
+    }
+
+    [Fact]
+    public void towersHitEnemiesThatDieAndPayAndAKilledWaveStartsTheNext()
+    {
+        Program game = build(Game.start("click Free", "wait 0.1"), 2, 4, 2, 2);
+        game.run("click Wave");
+        game.run("wait 0.1");
+        SpawnController sc = UnityEngine.Object.FindObjectOfType<SpawnController>();
+        HealthManager first = UnityEngine.Object.FindObjectOfType<HealthManager>();
+        int reward = first.value;
+        Assert.True(waitFor(game, () => first.sliderCreated));
+        Assert.Equal("slider(Clone)", first.transform.GetChild(1).name);
+        Assert.True(waitFor(game, () => first == null));
+        Assert.True(waitFor(game, () => sc.waveCounter == 2));
+        game.run("wait 0.5");
+        int kills = (int)(PlayerPrefs.GetFloat("S4") - PlayerPrefs.GetFloat("S5"));
+        Assert.True(kills > 0);
+        Assert.Equal(200 + kills * reward, Money.value);
+    }
+
+    [Fact]
+    public void towerMenuShowsExperienceSellsAndUpgradesAtTheirPrice()
+    {
+        Program game = build(Game.start("click Free", "wait 0.1"), 2, 4);
+        TowerInfo ti = tower(2, 4);
+        game.run("tap 2 4");
+        game.run("wait 0.5");
+        string menu = game.run("show");
+        Assert.Contains("Exp = 0/500", menu);
+        Assert.Contains("[Sell]\nPrice: 10\n", menu);
+        game.run("click Stats");
+        game.run("wait 0.5");
+        Assert.Contains("[Stat1]\nPrice: 30\n", game.run("show"));
+        Assert.Contains("Label: урон\nValue: 10\n", game.run("show"));
+
+        game.run("click Stat1");
+        game.run("click Stat2");
+        game.run("click Stat3");
+        Assert.Equal(new[] { 12f, 1.1f, 16f }, new[] { ti.attack, ti.attackSpeed, ti.radius });
+        Assert.Equal(250 - 3 * 30, Money.value);
+        Assert.Contains("[Stat1]\nPrice: 90\n", game.run("show"));
+        Assert.DoesNotContain("dimmed", game.run("show"));
+        game.run("click Stat3");
+        Assert.Equal(70, Money.value);
+        Assert.Contains("[Stat1] dimmed", game.run("show"));
+        Assert.Contains("[Stat3] dimmed", game.run("show"));
+
+        game.run("tap 2 4");
+        game.run("wait 0.5");
+        game.run("tap 2 4");
+        game.run("wait 0.5");
+        // 10, plus 10 for each stat level above 1.
+        Assert.Contains("[Sell]\nPrice: 50\n", game.run("show"));
+        game.run("click Sell");
+        game.run("wait 1");
+        Assert.Equal(120, Money.value);
+        Assert.Equal('.', game.run("show").Split('\n')[4][2]);
+        Assert.True(UnityEngine.Object.FindObjectOfType<GridOfNodes>().nodes[2, 4].walkable);
+    }
+
+    [Fact]
+    public void levelUpChoosesTheElementAndItsAttack()
+    {
+        Program game = build(Game.start("click Map1", "wait 0.1"), 3, 3);
+        TowerInfo ti = tower(3, 3);
+        ti.addexp(ti.expToLvlUp);
+        Assert.Equal("CanLvlUpObj(Clone)", ti.transform.GetChild(0).name);
+        levelUp(game, 3, 3, 1);
+        Assert.Equal(new[] { 7, 2, 1900, 0 }, new[] { ti.elID, ti.towerLvl, ti.expToLvlUp, ti.curExp });
+        Assert.Equal(0, ti.transform.childCount);
+
+        game.run("click Wave");
+        Assert.True(waitFor(game, () => ti.transform.childCount > 0));
+        Attacker pulse = ti.GetComponentInChildren<Attacker>();
+        Assert.Equal("elID_7(Clone)", pulse.name);
+        Assert.Equal(20, pulse.stanChance);
+
+        // From 7 the third and fourth choices are swapped.
+        levelUp(game, 3, 3, 2);
+        Assert.Equal(11, ti.elID);
+        Assert.Equal(3, ti.towerLvl);
+    }
+
+    [Fact]
+    public void laserBeamHurtsWhatTouchesItAndDrainsTheBase()
+    {
+        Program game = build(Game.start("click Free", "wait 0.1"), 18, 8);
+        levelUp(game, 18, 8, 2);
+        levelUp(game, 18, 8, 0);
+        TowerInfo ti = tower(18, 8);
+        Assert.Equal(13, ti.elID);
+        Assert.Null(ti.GetComponent<TowerAttack>());
+        game.run("tap 18 8");
+        game.run("wait 0.5");
+        game.run("click Stats");
+        game.run("wait 0.5");
+        Assert.Contains("Label: длина лазера\nValue: 1\n", game.run("show"));
+        game.run("click Right");
+        Assert.Equal(2, ti.laser.transform.childCount);
+        game.run("wait 3");
+        Assert.Equal(1500 - 30, BaseController.HP);
+
+        game.run("click Up");
+        int hp = BaseController.HP;
+        game.run("wait 3");
+        Assert.InRange(BaseController.HP - hp, 0, 1);
+
+        // Enemies pass the cell above the tower; only the beam can hurt them.
+        game.run("click Wave");
+        Assert.True(waitFor(game, () => UnityEngine.Object.FindObjectsOfType<HealthManager>().Any(h => h.sliderCreated)));
+    }
+}
