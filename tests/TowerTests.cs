@@ -187,4 +187,116 @@ public class TowerTests
         game.run("click Wave");
         Assert.True(waitFor(game, () => UnityEngine.Object.FindObjectsOfType<HealthManager>().Any(h => h.sliderCreated)));
     }
+
+    [Fact]
+    public void hurtTakesArmourOffDealsAtLeastOneAndPaysOnce()
+    {
+        Program game = Game.start("click Free", "wait 0.1", "click Wave", "wait 0.1");
+        HealthManager e = UnityEngine.Object.FindObjectOfType<HealthManager>();
+        float hp = e.curHealth;
+        e.def = 12;
+        e.hurt(10);
+        Assert.Equal(hp - 1, e.curHealth);
+        e.def = 3;
+        e.hurt(10);
+        Assert.Equal(hp - 1 - 7, e.curHealth);
+        e.def = -5;
+        e.hurt(10);
+        Assert.Equal(0, e.def);
+        Assert.Equal(hp - 1 - 7 - 10, e.curHealth);
+
+        int money = Money.value, reward = e.value;
+        e.hurt(1000);
+        e.hurt(1000);
+        game.run("wait 0.5");
+        Assert.True(e != null);
+        game.run("wait 0.5");
+        Assert.True(e == null);
+        Assert.Equal(money + reward, Money.value);
+    }
+
+    [Fact]
+    public void stunSlowAndDamageOverTimeDoNotStack()
+    {
+        Program game = Game.start("click Free", "wait 0.1", "click Wave", "wait 0.1");
+        HealthManager e = UnityEngine.Object.FindObjectOfType<HealthManager>();
+        Movement m = e.GetComponent<Movement>();
+        e.stan(0.5f);
+        e.stan(5);
+        Assert.True(m.stanned);
+        game.run("wait 0.6");
+        Assert.False(m.stanned);
+
+        e.curHealth = 1000;
+        float speed = m.moveSpeed;
+        e.slow(1);
+        e.slow(1);
+        Assert.Equal(speed - 1, m.moveSpeed, 4);
+        e.periodic(3);
+        e.periodic(3);
+        game.run("wait 4.1");
+        Assert.Equal(speed, m.moveSpeed);
+        game.run("wait 1");
+        Assert.Equal(1000 - 5 * Math.Max(1, 3 - e.def), e.curHealth);
+    }
+
+    [Fact]
+    public void eachElementAttacksInItsOwnWay()
+    {
+        Program game = build(Game.start("click Free", "wait 0.1"), 2, 4);
+        TowerInfo ti = tower(2, 4);
+        TowerAttack ta = ti.GetComponent<TowerAttack>();
+        game.run("click Wave");
+        Assert.True(waitFor(game, () => ta.enemies.Count > 0));
+        game.run("wait 0.02");
+        // Held in range and kept alive, on the ground or in the air as each case needs.
+        Movement[] held = UnityEngine.Object.FindObjectsOfType<Movement>();
+        foreach (Movement m in held)
+        {
+            m.GetComponent<HealthManager>().stan(1000);
+            m.GetComponent<HealthManager>().curHealth = 100000;
+        }
+        var cases = new (byte el, bool fly, string attacker, Func<Attacker, bool> way)[]
+        {
+            (0, false, "elID_1", a => a.damage == ti.attack),
+            (3, false, "elID_2", a => a.ms == 2),
+            (4, false, "elID_4", a => a.periodic && a.isRad),
+            (5, false, "elID_5", a => a.isSlow),
+            (7, false, "elID_7", a => a.stanChance == 20),
+            (8, false, "elID_8", a => a.damageRad),
+            (9, false, "elID_8", a => a.defReduce),
+            (12, false, "elID_5", a => a.isSlow),
+            (14, false, "elID_14", a => a.isSlow && a.isRad),
+            (15, false, "elID_15", a => a.isSlow),
+            (20, false, null, null),
+            (7, true, "", null),
+            (10, true, "elID_10", a => a.isRad),
+            (16, true, "elID_5", a => a.ms == 4),
+            (17, true, "elID_1", a => a.ms == 3),
+            (18, true, "elID_2", a => a.ms == 8),
+            (19, true, "elID_19", a => a.isFly && a.stopFly),
+            (21, true, "elID_1", a => a.transform.localScale.x == 10),
+        };
+        foreach (var c in cases)
+        {
+            ti.elID = c.el;
+            foreach (Movement m in held) m.isFly = c.fly;
+            var before = UnityEngine.Object.FindObjectsOfType<Attacker>().ToList();
+            Attacker shot = null;
+            waitFor(game, () => (shot = UnityEngine.Object.FindObjectsOfType<Attacker>().FirstOrDefault(a => !before.Contains(a))) != null || c.attacker == null && ti.GetComponent<LineRenderer>() != null, 1.2f);
+            if (c.attacker == null)
+            {
+                Assert.NotNull(ti.GetComponent<LineRenderer>());
+            }
+            else if (c.attacker == "")
+            {
+                Assert.Null(shot);
+            }
+            else
+            {
+                Assert.Equal(c.attacker + "(Clone) " + c.el, shot?.name + " " + c.el);
+                Assert.True(c.way(shot), "element " + c.el);
+            }
+        }
+    }
 }
