@@ -7,14 +7,6 @@ using Xunit;
 /// <summary>Defeat and the record, victory and the next map, the records table and statistics.</summary>
 public class EndTests
 {
-    private static bool waitFor(Program game, Func<bool> done, float seconds = 40)
-    {
-        for (int i = 0; i < seconds * 50 && !done(); i++)
-        {
-            game.run("wait 0.02");
-        }
-        return done();
-    }
 
     /// <summary>Starts the map's first wave and lets it end the game.</summary>
     private static string play(Program game, string map, bool lose)
@@ -25,7 +17,7 @@ public class EndTests
         game.run("wait 0.1");
         if (lose) BaseController.HP = 5;
         else UnityEngine.Object.FindObjectOfType<SpawnController>().waveCounter = StartGame.waveCount;
-        Assert.True(waitFor(game, () => EndGame.IsMenu));
+        Assert.True(Game.waitFor(game, () => EndGame.IsMenu));
         return game.run("show");
     }
 
@@ -53,9 +45,7 @@ public class EndTests
         Assert.Contains("[Wave]", game.run("show"));
         Assert.False(UnityEngine.Object.FindObjectOfType<FieldCreator>().isCompany);
 
-        game.run("click Panel");
-        game.run("click Pause");
-        game.run("click ToMenu");
+        Game.toMenu(game);
         screen = play(game, "Map1", true);
         Assert.DoesNotContain("[Save]", screen);
         game.run("click Exit");
@@ -78,25 +68,19 @@ public class EndTests
         Assert.Contains("Speed = 2/4\n[Panel]", screen);
         Assert.False(EndGame.IsMenu);
 
-        game.run("click Panel");
-        game.run("click Pause");
-        game.run("click ToMenu");
+        Game.toMenu(game);
         play(game, "Map1", false);
         game.run("click Restart");
         game.run("wait 0.1");
         Assert.Equal(new object[] { "1", 13 }, new object[] { StartGame.map, (int)UnityEngine.Object.FindObjectOfType<FieldCreator>().W });
 
-        game.run("click Panel");
-        game.run("click Pause");
-        game.run("click ToMenu");
+        Game.toMenu(game);
         play(game, "Map1", false);
         game.run("click Next");
         game.run("wait 0.1");
         Assert.Equal(new object[] { "2", 12 }, new object[] { StartGame.map, (int)UnityEngine.Object.FindObjectOfType<FieldCreator>().W });
 
-        game.run("click Panel");
-        game.run("click Pause");
-        game.run("click ToMenu");
+        Game.toMenu(game);
         Assert.DoesNotContain("[Next]", play(game, "Map6", false));
         game.run("click Exit");
         Assert.Contains("[Map1]", game.run("show"));

@@ -30,9 +30,7 @@ public class FieldTests
         Assert.True(fc.isCompany);
         Assert.Equal(new[] { 15, 12 }, new[] { (int)fc.W, (int)fc.H });
 
-        game.run("click Panel");
-        game.run("click Pause");
-        game.run("click ToMenu");
+        Game.toMenu(game);
         Assert.Equal(1f, find<Image>("Map2").color.a);
         Assert.Equal(0.5f, find<Image>("Map3").color.a);
 
@@ -57,9 +55,7 @@ public class FieldTests
         Assert.Equal(new[] { 10f, 20f }, new[] { find<CamController>("Main Camera").minSize, find<CamController>("Main Camera").maxSize });
         Assert.Equal(1500, BaseController.HP);
 
-        game.run("click Panel");
-        game.run("click Pause");
-        game.run("click ToMenu");
+        Game.toMenu(game);
         game.run("click Map2");
         game.run("wait 0.1");
         string[] map2 = map(game);
@@ -110,11 +106,7 @@ public class FieldTests
         Assert.Equal(new Vector2(0, 3), new Vector2((int)(first.transform.position.x / 4), (int)(-first.transform.position.y / 4)));
         int through = sc.waveAmount * first.damage, hp = BaseController.HP;
 
-        for (int i = 0; i < 30 && Object.FindObjectsOfType<Movement>().Length > 0; i++)
-        {
-            game.run("wait 1");
-        }
-        Assert.Empty(Object.FindObjectsOfType<Movement>());
+        Assert.True(Game.waitFor(game, () => Object.FindObjectsOfType<Movement>().Length == 0));
         // Less the damage of all that came through, plus 1 regained every 5 s.
         Assert.InRange(hp - BaseController.HP, through - 5, through);
         Assert.Equal(2, sc.waveCounter);

@@ -23,14 +23,6 @@ public class TowerTests
         return GameObject.Find("tower" + col + row).GetComponent<TowerInfo>();
     }
 
-    private static bool waitFor(Program game, Func<bool> done, float seconds = 30)
-    {
-        for (int i = 0; i < seconds * 50 && !done(); i++)
-        {
-            game.run("wait 0.02");
-        }
-        return done();
-    }
 
     /// <summary>Taps the tower, opens its level-up menu, chooses and accepts.</summary>
     private static void levelUp(Program game, int col, int row, int choice)
@@ -86,10 +78,10 @@ public class TowerTests
         SpawnController sc = UnityEngine.Object.FindObjectOfType<SpawnController>();
         HealthManager first = UnityEngine.Object.FindObjectOfType<HealthManager>();
         int reward = first.value;
-        Assert.True(waitFor(game, () => first.sliderCreated));
+        Assert.True(Game.waitFor(game, () => first.sliderCreated));
         Assert.Equal("slider(Clone)", first.transform.GetChild(1).name);
-        Assert.True(waitFor(game, () => first == null));
-        Assert.True(waitFor(game, () => sc.waveCounter == 2));
+        Assert.True(Game.waitFor(game, () => first == null));
+        Assert.True(Game.waitFor(game, () => sc.waveCounter == 2));
         game.run("wait 0.5");
         int kills = (int)(PlayerPrefs.GetFloat("S4") - PlayerPrefs.GetFloat("S5"));
         Assert.True(kills > 0);
@@ -148,7 +140,7 @@ public class TowerTests
         Assert.Equal(0, ti.transform.childCount);
 
         game.run("click Wave");
-        Assert.True(waitFor(game, () => ti.transform.childCount > 0));
+        Assert.True(Game.waitFor(game, () => ti.transform.childCount > 0));
         Attacker pulse = ti.GetComponentInChildren<Attacker>();
         Assert.Equal("elID_7(Clone)", pulse.name);
         Assert.Equal(20, pulse.stanChance);
@@ -185,7 +177,7 @@ public class TowerTests
 
         // Enemies pass the cell above the tower; only the beam can hurt them.
         game.run("click Wave");
-        Assert.True(waitFor(game, () => UnityEngine.Object.FindObjectsOfType<HealthManager>().Any(h => h.sliderCreated)));
+        Assert.True(Game.waitFor(game, () => UnityEngine.Object.FindObjectsOfType<HealthManager>().Any(h => h.sliderCreated)));
     }
 
     [Fact]
@@ -247,7 +239,7 @@ public class TowerTests
         TowerInfo ti = tower(2, 4);
         TowerAttack ta = ti.GetComponent<TowerAttack>();
         game.run("click Wave");
-        Assert.True(waitFor(game, () => ta.enemies.Count > 0));
+        Assert.True(Game.waitFor(game, () => ta.enemies.Count > 0));
         game.run("wait 0.02");
         // Held in range and kept alive, on the ground or in the air as each case needs.
         Movement[] held = UnityEngine.Object.FindObjectsOfType<Movement>();
@@ -283,7 +275,7 @@ public class TowerTests
             foreach (Movement m in held) m.isFly = c.fly;
             var before = UnityEngine.Object.FindObjectsOfType<Attacker>().ToList();
             Attacker shot = null;
-            waitFor(game, () => (shot = UnityEngine.Object.FindObjectsOfType<Attacker>().FirstOrDefault(a => !before.Contains(a))) != null || c.attacker == null && ti.GetComponent<LineRenderer>() != null, 1.2f);
+            Game.waitFor(game, () => (shot = UnityEngine.Object.FindObjectsOfType<Attacker>().FirstOrDefault(a => !before.Contains(a))) != null || c.attacker == null && ti.GetComponent<LineRenderer>() != null, 1.2f);
             if (c.attacker == null)
             {
                 Assert.NotNull(ti.GetComponent<LineRenderer>());
