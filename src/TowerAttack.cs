@@ -136,7 +136,7 @@ public class TowerAttack : MonoBehaviour
                 ti.addexp(StartGame.isCompany ? 15 : 5);
                 // A destroyed enemy compares equal to null in Unity; every such entry is removed.
                 enemies.RemoveAll(e => e == null);
-                // Removing the dead entry can empty the list. Skip the tick then, because
+                // Removing the dead entries can empty the list. Skip the tick then, because
                 // enemies[0] would throw.
                 if (enemies.Count == 0) continue;
                 // Splits ground targets from flying ones. An elID with no branch on the side

@@ -57,6 +57,7 @@ public class TowerTests
         Assert.DoesNotContain("[Build]", refused);
         game.run("wait 1");
         game.run("tap 1 3");
+        Assert.Contains("cant", game.run("show"));
         Assert.Contains("no active button Build", game.run("click Build"));
         game.run("wait 1");
         Assert.DoesNotContain("cant", game.run("show"));
@@ -86,6 +87,23 @@ public class TowerTests
         int kills = (int)(PlayerPrefs.GetFloat("S4") - PlayerPrefs.GetFloat("S5"));
         Assert.True(kills > 0);
         Assert.Equal(200 + kills * reward, Money.value);
+    }
+
+    [Fact]
+    public void towerKeepsAttackingAfterEnemiesDieTogetherInItsRange()
+    {
+        Program game = build(Game.start("click Free", "wait 0.1"), 2, 4);
+        TowerInfo ti = tower(2, 4);
+        TowerAttack ta = ti.GetComponent<TowerAttack>();
+        game.run("click Wave");
+        Assert.True(Game.waitFor(game, () => ta.enemies.Count >= 2));
+        foreach (GameObject e in ta.enemies.ToArray())
+        {
+            e.GetComponent<HealthManager>().hurt(1000);
+        }
+        game.run("wait 1");
+        int exp = ti.curExp;
+        Assert.True(Game.waitFor(game, () => ti.curExp > exp + 5));
     }
 
     [Fact]
