@@ -60,9 +60,7 @@ namespace UnityEngine
         public void SetBool(string name, bool value) { parameters[name] = value; }
         public bool GetBool(string name) { return parameters.TryGetValue(name, out object v) && (bool)v; }
         public void SetFloat(string name, float value) { parameters[name] = value; }
-        public float GetFloat(string name) { return parameters.TryGetValue(name, out object v) ? (float)v : 0; }
         public void SetInteger(string name, int value) { parameters[name] = value; }
-        public int GetInteger(string name) { return parameters.TryGetValue(name, out object v) ? (int)v : 0; }
     }
 
     public class Renderer : Component
@@ -177,9 +175,8 @@ namespace UnityEngine
     }
 
     public class Coroutine { }
-    public class YieldInstruction { }
-    public class WaitForEndOfFrame : YieldInstruction { }
-    public class WaitForSeconds : YieldInstruction
+    public class WaitForEndOfFrame { }
+    public class WaitForSeconds
     {
         internal readonly float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }

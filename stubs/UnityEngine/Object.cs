@@ -40,7 +40,6 @@ namespace UnityEngine
             foreach (GameObject go in Engine.scene)
             {
                 if (!Alive(go) || !go.activeInHierarchy) continue;
-                if (go is T g) found.Add(g);
                 foreach (Component c in go.components) if (c is T t && Alive(c)) found.Add(t);
             }
             return found.ToArray();
@@ -132,7 +131,6 @@ namespace UnityEngine
         public GameObject gameObject { get { return go; } }
         public Transform transform { get { return go.transform; } }
         public override string name { get { return go.name; } set { go.name = value; } }
-        public string tag { get { return go.tag; } set { go.tag = value; } }
         public T GetComponent<T>() { return go.GetComponent<T>(); }
         public T GetComponentInChildren<T>() { return go.GetComponentInChildren<T>(); }
         public bool CompareTag(string t) { return go.CompareTag(t); }
