@@ -252,7 +252,6 @@ namespace UnityEngine
                     Collider2D a = cols[i], b = cols[j];
                     if (a.gameObject == b.gameObject || !(a.isTrigger || b.isTrigger)) continue;
                     if (a.GetComponent<Rigidbody2D>() == null && b.GetComponent<Rigidbody2D>() == null) continue;
-                    if (!Object.Alive(a) || !Object.Alive(b)) continue;
                     var key = a.id < b.id ? (a, b) : (b, a);
                     bool overlap = a.Overlaps(b), was = touching.Contains(key);
                     if (overlap == was) continue;

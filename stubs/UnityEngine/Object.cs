@@ -243,7 +243,7 @@ namespace UnityEngine
         public Vector3 localPosition;
         public Vector3 localScale = new Vector3(1, 1, 1);
 
-        public Transform parent { get { return parentTransform; } set { SetParent(value); } }
+        public Transform parent { get { return parentTransform; } }
         public int childCount { get { return children.Count; } }
         public Transform GetChild(int index) { return children[index]; }
 
