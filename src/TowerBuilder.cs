@@ -24,6 +24,7 @@ public class TowerBuilder : MonoBehaviour
 
     void OnMouseDown()
     {
+        timer = 0;
         startTimer = true;
     }
 
@@ -115,8 +116,6 @@ public class TowerBuilder : MonoBehaviour
                     towerFound.GetComponent<Canvas>().sortingOrder = 10;
                     Invoke("destroyTowerFound", 0.9f);
                     gon.nodes[x, -y].walkable = true;
-                    timer = 0;
-                    startTimer = false;
                     return;
                 }
                 // Restore the real walkability. A walkable cell is empty and gets the build

@@ -151,6 +151,9 @@ public class FieldTests
         game.run("wait 2");
         Assert.Equal(stopped, enemy.position);
         Assert.Contains("Paused: Paused", game.run("show"));
+        game.run("tap 5 5");
+        game.run("wait 1");
+        Assert.DoesNotContain("[Build]", game.run("show"));
 
         float[] scales = { 0.5f, 1, 2, 3 };
         for (int i = 1; i <= 4; i++)
@@ -159,6 +162,8 @@ public class FieldTests
             Assert.Equal(scales[i - 1], Time.timeScale);
         }
         Assert.DoesNotContain("Paused", game.run("show"));
+        game.run("tap 5 5");
+        Assert.Contains("[Build]", game.run("show"));
         game.run("wait 1");
         Assert.NotEqual(stopped, enemy.position);
     }
