@@ -80,8 +80,8 @@ namespace UnityEngine
     public class LineRenderer : Renderer
     {
         public float startWidth, endWidth;
-        private readonly Vector3[] positions = new Vector3[2];
-        public void SetPosition(int index, Vector3 position) { positions[index] = position; }
+        /// <summary>Draws nothing.</summary>
+        public void SetPosition(int index, Vector3 position) { }
     }
 
     public class Material : Object
