@@ -74,7 +74,8 @@ public class Attacker : MonoBehaviour
             if (isSlow)//если замедлит снаряд, спавним дополнительные снаряды
             {
                 //если одна из апргейдованных башен, устанавливаем им необхоимый префаб
-                if (shooter.GetComponent<TowerInfo>().elID == 5)
+                // A tower sold while the projectile flies leaves no shooter: the slow still lands.
+                if (shooter != null && shooter.GetComponent<TowerInfo>().elID == 5)
                 {
                     GameObject damageMini = Instantiate(Resources.Load("Prefabs/Attackers/elID_4") as GameObject);
                     damageMini.transform.position = new Vector3(t.transform.position.x, t.transform.position.y, t.transform.position.z);
@@ -91,7 +92,7 @@ public class Attacker : MonoBehaviour
                     damageMini.GetComponent<Attacker>().damage = (int)(shooter.GetComponent<TowerInfo>().stats5lvl * 6);
                     damageMini.GetComponent<Attacker>().startRadius();
                 }
-                else if (shooter.GetComponent<TowerInfo>().elID == 11)
+                else if (shooter != null && shooter.GetComponent<TowerInfo>().elID == 11)
                 {
                     GameObject stanMini = Instantiate(Resources.Load("Prefabs/Attackers/elID_7") as GameObject);
                     stanMini.transform.position = new Vector3(t.transform.position.x, t.transform.position.y, t.transform.position.z);
@@ -211,10 +212,11 @@ public class Attacker : MonoBehaviour
                 }
             }
         }
-        else if (isLaser)//если лазер, запускаем урон
+        else if (isLaser && collision.gameObject.CompareTag("Enemy") && isFly == collision.GetComponent<Movement>().isFly)//если лазер, запускаем урон
         {
             // The laser's parent must carry TowerInfo; damage keeps ticking until the enemy leaves
-            // the trigger.
+            // the trigger. Only enemies of the laser's own fly layer, the ones OnTriggerExit2D
+            // stops, are hurt.
             collision.GetComponent<HealthManager>().startLaserDamage((int)transform.parent.GetComponent<TowerInfo>().lasetAttack(), transform.parent.GetComponent<TowerInfo>().attackSpeed);
         }
     }

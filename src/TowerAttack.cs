@@ -101,8 +101,10 @@ public class TowerAttack : MonoBehaviour
             encount = enemies.Count;
             
             // Waits until the end of the frame, so the positions below use this frame's final
-            // enemy positions. The count was taken before the wait, so it can be one frame old.
+            // enemy positions. Enemies that died or left during the wait are out of the count.
             yield return new WaitForEndOfFrame();
+            enemies.RemoveAll(e => e == null);
+            encount = enemies.Count;
             // When the list is empty the beam is removed and the loop ends. The cleanup after the
             // loop then runs a second time on the same state.
             if (encount == 0)

@@ -203,7 +203,8 @@ public class TowerBuilder : MonoBehaviour
         radius.GetComponent<SpriteRenderer>().sortingOrder = 1;
         float rad = (ti.getRadKoef() * ti.radius * 4);
         float value = 0;
-        while (radius.transform.localScale.x <= rad)
+        // Ends when a closed menu takes the circle with it.
+        while (radius != null && radius.transform.localScale.x <= rad)
         {
             value = 20 * Time.unscaledDeltaTime;
             radius.transform.localScale += new Vector3(value, value);
@@ -276,8 +277,8 @@ public class TowerBuilder : MonoBehaviour
             tower.GetComponent<SpriteRenderer>().sortingOrder = -(int)tower.transform.position.y;
             FindObjectOfType<FieldCreator>().tiles[x, -y] = tower.GetComponent<TowerInfo>().towerID;
             // destroyTower finds the tower by this name, so both must build it the same way.
-            // Example: x = 3 and row 12 give "tower312".
-            tower.transform.name = "tower" + x + "" + -y;
+            // Example: x = 3 and row 12 give "tower3_12".
+            tower.transform.name = "tower" + x + "_" + -y;
             FindObjectOfType<GridOfNodes>().nodes[x, -y].walkable = false;
             Movement[] mvm = FindObjectsOfType<Movement>();
 
@@ -322,7 +323,7 @@ public class TowerBuilder : MonoBehaviour
     public void destroyTower()
     {
         PlayerPrefs.SetFloat("S8",PlayerPrefs.GetFloat("S8") + 1);
-        GameObject tower = GameObject.Find("tower" + x + "" + -y);
+        GameObject tower = GameObject.Find("tower" + x + "_" + -y);
 
         towerFound.transform.GetChild(0).GetComponent<Animator>().SetBool("close", true);
         tower.GetComponent<Animator>().SetBool("close", true);

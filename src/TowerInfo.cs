@@ -339,7 +339,7 @@ public class TowerInfo : MonoBehaviour
             }
             // Button highlighting only applies when the open panel's coordinates match this
             // tower's name.
-            if (canLvlUp() && tb.getTowerFound() != null && name == "tower" + tb.x + "" + -tb.y)
+            if (canLvlUp() && tb.getTowerFound() != null && name == "tower" + tb.x + "_" + -tb.y)
             {
                 tb.getTowerFound().transform.GetChild(0).GetChild(0).GetComponent<Image>().color = new Color(1f, 1f, 1f, 1f);
                 tb.getTowerFound().transform.GetChild(0).GetChild(0).GetComponentInChildren<Image>().color = new Color(1f, 1f, 1f, 1f);

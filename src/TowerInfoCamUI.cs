@@ -18,10 +18,10 @@ public class TowerInfoCamUI : MonoBehaviour
         transform.GetChild(0).GetChild(0).GetComponent<Text>().text = vs1;
         transform.GetChild(0).GetChild(1).GetComponent<Text>().text = vi1 + "";
         // For stun and slow, a zero is prefixed below 1 because "#.##" drops the leading zero, so
-        // 0.5 shows as "0.5". The row written is child 1, the same one vi2 overwrites later.
+        // 0.5 shows as "0.5".
         if (vs1 == "длительность оглушения" || vs1 == "замедление")
         {
-            transform.GetChild(1).GetChild(1).GetComponent<Text>().text = (vi1 < 1 ? "0" : "") + vi1.ToString("#.##");
+            transform.GetChild(0).GetChild(1).GetComponent<Text>().text = (vi1 < 1 ? "0" : "") + vi1.ToString("#.##");
         }
         notenough = ti.getStatsLvlValue(ti.getStatsLvl(), 1) > Money.value;
         tb.getTowerFound().transform.GetChild(0).GetChild(0).GetComponent<Image>().color = new Color(1f, 1f, 1f, notenough ? 0.5f : 1f);

@@ -103,7 +103,10 @@ public class EndTests
         Transform content = GameObject.Find("Content").transform;
         Assert.Equal(57 * 3, ((RectTransform)content).sizeDelta.y);
 
-        game.run("scroll Content 1000");
+        game.run("scroll Content 100");
+        game.run("wait 0.02");
+        Assert.Equal(new Vector2(146, -201 + 100), (Vector2)content.localPosition);
+        game.run("scroll Content 900");
         Assert.Equal(new Vector2(146, -201 + 1000), (Vector2)content.localPosition);
         game.run("scroll Content 1000");
         game.run("wait 0.02");

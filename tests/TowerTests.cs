@@ -20,7 +20,7 @@ public class TowerTests
 
     private static TowerInfo tower(int col, int row)
     {
-        return GameObject.Find("tower" + col + row).GetComponent<TowerInfo>();
+        return GameObject.Find("tower" + col + "_" + row).GetComponent<TowerInfo>();
     }
 
 
@@ -144,6 +144,14 @@ public class TowerTests
         Assert.Equal(120, Money.value);
         Assert.Equal('.', game.run("show").Split('\n')[4][2]);
         Assert.True(UnityEngine.Object.FindObjectOfType<GridOfNodes>().nodes[2, 4].walkable);
+
+        // Column 1 row 11 and column 11 row 1 must not share a name: the sale takes the tapped one.
+        build(game, 1, 11, 11, 1);
+        game.run("tap 11 1");
+        game.run("click Sell");
+        game.run("wait 1");
+        Assert.Equal(new[] { '.', 'T' }, new[] { game.run("show").Split('\n')[1][11], game.run("show").Split('\n')[11][1] });
+        Assert.NotNull(tower(1, 11));
     }
 
     [Fact]
@@ -167,6 +175,21 @@ public class TowerTests
         levelUp(game, 3, 3, 2);
         Assert.Equal(11, ti.elID);
         Assert.Equal(3, ti.towerLvl);
+
+        // Sold just as it fires, at half speed: the slowing shot still slows when it lands.
+        game.run("click Wave");
+        game.run("slide Speed 1");
+        Func<Attacker> flying = () => UnityEngine.Object.FindObjectsOfType<Attacker>().FirstOrDefault(a => a.isSlow);
+        Assert.True(Game.waitFor(game, () => flying() != null, 80));
+        game.run("wait 1.2");
+        game.run("tap 3 3");
+        game.run("click Sell");
+        Attacker shot = null;
+        Assert.True(Game.waitFor(game, () => (shot = flying()) != null));
+        HealthManager slowed = shot.target.GetComponent<HealthManager>();
+        Assert.False(slowed.isSlow);
+        Assert.True(Game.waitFor(game, () => shot == null));
+        Assert.Equal(new[] { true, true }, new[] { ti == null, slowed.isSlow });
     }
 
     [Fact]
@@ -193,9 +216,14 @@ public class TowerTests
         game.run("wait 3");
         Assert.InRange(BaseController.HP - hp, 0, 1);
 
-        // Enemies pass the cell above the tower; only the beam can hurt them.
+        // Enemies pass the cell above the tower; only the beam can hurt them, and not one that flies.
         game.run("click Wave");
+        game.run("wait 0.1");
+        HealthManager flyer = UnityEngine.Object.FindObjectOfType<HealthManager>();
+        flyer.GetComponent<Movement>().isFly = true;
         Assert.True(Game.waitFor(game, () => UnityEngine.Object.FindObjectsOfType<HealthManager>().Any(h => h.sliderCreated)));
+        Assert.True(Game.waitFor(game, () => flyer == null));
+        Assert.False(flyer.sliderCreated);
     }
 
     [Fact]
@@ -308,5 +336,10 @@ public class TowerTests
                 Assert.True(c.way(shot), "element " + c.el);
             }
         }
+
+        // The beam of element 20 ends when the enemies it follows die.
+        foreach (Movement m in held) m.GetComponent<HealthManager>().hurt(1000000);
+        Assert.True(Game.waitFor(game, () => ti.GetComponent<LineRenderer>() == null, 3));
+        Assert.False(ta.isDrawing);
     }
 }
