@@ -26,10 +26,9 @@ namespace UnityEngine.UI
         public string text = "";
     }
 
-    /// <summary>value stays within minValue..maxValue; a change fires onValueChanged.</summary>
+    /// <summary>value stays within 0..maxValue; a change fires onValueChanged.</summary>
     public class Slider : MonoBehaviour
     {
-        public float minValue;
         private float max = 1, current;
         public UnityEvent<float> onValueChanged = new UnityEvent<float>();
 
@@ -40,7 +39,7 @@ namespace UnityEngine.UI
             get { return current; }
             set
             {
-                float v = Mathf.Clamp(value, minValue, max);
+                float v = Mathf.Clamp(value, 0, max);
                 if (v == current) return;
                 current = v;
                 onValueChanged.Invoke(v);
