@@ -218,7 +218,8 @@ public class TowerBuilder : MonoBehaviour
         TowerInfo ti = getTI();
         GameObject radius = towerFound.transform.GetChild(1).gameObject;
         float rad = (ti.getRadKoef() * ti.radius * 4);
-        while (radius.transform.localScale.x <= rad)
+        // Ends when a closed menu takes the circle with it.
+        while (radius != null && radius.transform.localScale.x <= rad)
         {
             radius.transform.localScale += new Vector3(0.1f, 0.1f);
             yield return new WaitForSeconds(0.001f);
