@@ -308,9 +308,9 @@ public class TowerInfo : MonoBehaviour
     /// </summary>
     public void setanimid()
     {
-        Invoke("aaa", 0.4f);
+        Invoke("applyAnimId", 0.4f);
     }
-    private void aaa()
+    private void applyAnimId()
     {
         transform.GetComponent<Animator>().SetFloat("ID", elID);
     }
