@@ -89,9 +89,9 @@ public class TowerBuilder : MonoBehaviour
                 // Cells are 4 world units wide and rows run downward, so y is zero or negative and
                 // -y is the row index into the node grid. Example: world point (9, -6) gives x =
                 // 2, y = -1, row 1.
-                bool temp = gon.nodes[x, -y].walkable;
+                bool wasWalkable = gon.nodes[x, -y].walkable;
                 // Mark the cell blocked for a moment so the path query below sees the field as if
-                // a tower stood here. The old flag is kept in temp so it can be restored.
+                // a tower stood here. The old flag is kept in wasWalkable so it can be restored.
                 gon.nodes[x, -y].walkable = false;
                 if (start == Vector2.zero)
                 {
@@ -121,7 +121,7 @@ public class TowerBuilder : MonoBehaviour
                 // Restore the real walkability. A walkable cell is empty and gets the build
                 // button; a blocked one holds a tower or something else, and only a cell with a
                 // TowerInfo opens the tower menu.
-                gon.nodes[x, -y].walkable = true&&temp;
+                gon.nodes[x, -y].walkable = wasWalkable;
                 if (gon.nodes[x, -y].walkable)
                 {
                     towerFound = Instantiate(Resources.Load("Prefabs/ButtonBuild") as GameObject);
@@ -150,11 +150,11 @@ public class TowerBuilder : MonoBehaviour
                     towerFound.GetComponent<Canvas>().overrideSorting = true;
                     towerFound.GetComponent<Canvas>().sortingLayerName = "UI";
                     towerFound.GetComponent<Canvas>().sortingOrder = 10;
-                    TowerInfo temp2 = getTI();
-                    temp2.setSlider = true;
-                    setTowerFoundExp(temp2.curExp, temp2.expToLvlUp);
+                    TowerInfo ti = getTI();
+                    ti.setSlider = true;
+                    setTowerFoundExp(ti.curExp, ti.expToLvlUp);
                     StartCoroutine(showRadius());
-                    if (!temp2.canLvlUp())
+                    if (!ti.canLvlUp())
                     {
 
                         towerFound.transform.GetChild(0).GetChild(0).GetComponent<Image>().color = new Color(1, 1, 1, 0.5f);
@@ -163,7 +163,7 @@ public class TowerBuilder : MonoBehaviour
                     // The shown sell price is 10, plus 10 for each stat level above 1, plus 200
                     // for each tower level above 1. Example: stats 2, 1, 3 and tower level 2 give
                     // 10 + 30 + 200 = 240. It must match the refund in destroyTower.
-                    towerFound.transform.GetChild(0).GetChild(1).GetChild(1).GetComponentInChildren<Text>().text = 10 + ((temp2.stats1lvl - 1) + (temp2.stats2lvl - 1) + (temp2.stats3lvl - 1)) * 10 + ((temp2.towerLvl - 1) + (temp2.towerLvl - 1)) * 100 + "";
+                    towerFound.transform.GetChild(0).GetChild(1).GetChild(1).GetComponentInChildren<Text>().text = 10 + ((ti.stats1lvl - 1) + (ti.stats2lvl - 1) + (ti.stats3lvl - 1)) * 10 + ((ti.towerLvl - 1) + (ti.towerLvl - 1)) * 100 + "";
                 }
 
             }
@@ -233,12 +233,12 @@ public class TowerBuilder : MonoBehaviour
         float value = 0;
         // The loop stops once the scale goes below zero or the menu has been destroyed, so it
         // cannot touch a destroyed object.
-        while (towerFound != null && towerFound.transform.GetChild(1).transform.localScale.x >= 0)
+        while (towerFound != null && towerFound.transform.GetChild(1).localScale.x >= 0)
         {
             if (towerFound != null)
             {
                 value = 20 * Time.unscaledDeltaTime;
-                towerFound.transform.GetChild(1).transform.localScale -= new Vector3(value, value);
+                towerFound.transform.GetChild(1).localScale -= new Vector3(value, value);
             }
             yield return new WaitForEndOfFrame();
         }
@@ -301,7 +301,7 @@ public class TowerBuilder : MonoBehaviour
             Invoke("destroyTowerFound", 0.35f);
             // The level-up menu opens 0.36 s later, just after the old menu is destroyed at 0.35
             // s. It would otherwise be assigned to towerFound and then destroyed in its place.
-            Invoke("destrcreate2", 0.36f);
+            Invoke("createLvlUpMenu", 0.36f);
         }
     }
 
@@ -310,7 +310,7 @@ public class TowerBuilder : MonoBehaviour
         towerFound.transform.GetChild(0).GetComponent<Animator>().SetBool("close", true);
         Invoke("destroyTowerFound", 0.35f);
         // Same ordering as in elUp: the stats menu opens just after the old menu is gone.
-        Invoke("destrcreate1", 0.36f);
+        Invoke("createStatsMenu", 0.36f);
     }
 
     public void updateMoneyToLvl(TowerInfo ti)
@@ -343,7 +343,7 @@ public class TowerBuilder : MonoBehaviour
         ti [x, -y] = null;
     }
 
-    private void destrcreate1()
+    private void createStatsMenu()
     {
         bool isLaser = getTI().isLaser();
         towerFound = Instantiate(Resources.Load("Prefabs/TowerStatsMenu"+(isLaser?"Laser":"")) as GameObject);
@@ -356,12 +356,12 @@ public class TowerBuilder : MonoBehaviour
         towerFound.GetComponent<Canvas>().sortingLayerName = "UI";
         towerFound.GetComponent<Canvas>().sortingOrder = 10;
         StartCoroutine(showRadius());
-        TowerInfo temp = getTI();
-        updateMoneyToLvl(temp);
-        FindObjectOfType<TowerInfoCamUI>().fill(temp.getvs(), temp.getvi(), temp.getvs2(), temp.attackSpeed, temp.getvs_2(), temp.getvi_2());
+        TowerInfo ti = getTI();
+        updateMoneyToLvl(ti);
+        FindObjectOfType<TowerInfoCamUI>().fill(ti.getvs(), ti.getvi(), ti.getvs2(), ti.attackSpeed, ti.getvs_2(), ti.getvi_2());
     }
 
-    private void destrcreate2()
+    private void createLvlUpMenu()
     {
         towerFound = Instantiate(Resources.Load("Prefabs/LvlUpMenu") as GameObject);
         towerFound.name = "LvlUpMenu";
