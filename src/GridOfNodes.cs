@@ -37,36 +37,36 @@ public class GridOfNodes : MonoBehaviour
     public bool isWalkable(byte x, byte y)
     {
         // Only a tile byte of 0 is walkable.
-        return fc.tiles[x, y] == 0 ? true : false;
+        return fc.tiles[x, y] == 0;
     }
 
     public List<GridsNode> GetNeighboursOf(GridsNode node)
     {
-        List<GridsNode> meigbours = new List<GridsNode>();
+        List<GridsNode> neighbours = new List<GridsNode>();
 
 
         for (int i = -1; i <= 1; i++)
         {
             for (int j = -1; j <= 1; j++)
             {
-                int ToCheck = i;
-                int ToCheck2 = j;
+                int absI = i;
+                int absJ = j;
                 // Mapping -1 to 1 skips every offset where |i| equals |j|. This drops the node
                 // itself and the diagonals, leaving four neighbours.
-                if (ToCheck < 0) ToCheck = 1;
-                if (ToCheck2 < 0) ToCheck2 = 1;
-                if (ToCheck == ToCheck2) continue;
+                if (absI < 0) absI = 1;
+                if (absJ < 0) absJ = 1;
+                if (absI == absJ) continue;
 
                 int x = node.x + i;
                 int y = -node.y - j;
 
                 if (x >= 0 && x < W && y >= 0 && y < H)
                 {
-                    meigbours.Add(nodes[x, y]);
+                    neighbours.Add(nodes[x, y]);
                 }
             }
         }
-        return meigbours;
+        return neighbours;
     }
 
     public GridsNode GetNodeByPos(Vector2 pos)
