@@ -21,9 +21,7 @@ public class StatsFiller : MonoBehaviour //заполняет статистик
                 {
                     int seconds = (int)PlayerPrefs.GetFloat("S" + i);
                     int minutes = seconds / 60;
-                    // This value is overwritten on the next line by minutes / 60.
-                    int hours = seconds / 60;
-                    hours = minutes / 60;
+                    int hours = minutes / 60;
                     seconds = seconds - minutes * 60;
                     minutes = minutes - hours * 60;
                     text.text = (hours < 10 ? "0" + hours : hours + string.Empty) + ":" + (minutes < 10 ? "0" + minutes : minutes + string.Empty) + ":" + (seconds < 10 ? "0" + seconds : seconds + string.Empty);
