@@ -65,10 +65,10 @@ public class Movement : MonoBehaviour
                     else
                 {
                     point = path[points];
-                    Vector2 curPos = new Vector2(point.x * 4 + 2 + delta, point.y * 4 - 2 + delta) - (Vector2)t.position;
-                    curPos.Normalize();
-                    anim.SetFloat("X", curPos.x);
-                    anim.SetFloat("Y", curPos.y);
+                    Vector2 dir = new Vector2(point.x * 4 + 2 + delta, point.y * 4 - 2 + delta) - (Vector2)t.position;
+                    dir.Normalize();
+                    anim.SetFloat("X", dir.x);
+                    anim.SetFloat("Y", dir.y);
                 }
 
             }
@@ -83,9 +83,9 @@ public class Movement : MonoBehaviour
         // The first waypoint is the last element of the path.
         points = path.Count - 1;
         point = path[points];
-        Vector2 coordinatesIconV = new Vector2(point.x * 4 + 2, point.y * 4 - 2) - (Vector2)t.position;
-        coordinatesIconV.Normalize();
-        anim.SetFloat("X", coordinatesIconV.x);
-        anim.SetFloat("Y", coordinatesIconV.y);
+        Vector2 dir = new Vector2(point.x * 4 + 2, point.y * 4 - 2) - (Vector2)t.position;
+        dir.Normalize();
+        anim.SetFloat("X", dir.x);
+        anim.SetFloat("Y", dir.y);
     }
 }
