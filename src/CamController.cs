@@ -16,8 +16,6 @@ public class CamController : MonoBehaviour
     private Camera theCamera;
     public float halfHeight;
     public float halfWidth;
-    private float clampedX;
-    private float clampedY;
     private float orthoZoomSpeed = 0.05f;
     public float maxSize, minSize;
     private int screenW, screenH;
