@@ -78,7 +78,7 @@ public class Attacker : MonoBehaviour
                 if (shooter != null && shooter.GetComponent<TowerInfo>().elID == 5)
                 {
                     GameObject damageMini = Instantiate(Resources.Load("Prefabs/Attackers/elID_4") as GameObject);
-                    damageMini.transform.position = new Vector3(t.transform.position.x, t.transform.position.y, t.transform.position.z);
+                    damageMini.transform.position = t.position;
                     damageMini.transform.SetParent(shooter.transform);
                     // Starts at zero scale so radius() grows it from nothing up to maxRad/2.
                     damageMini.transform.localScale = new Vector3(0, 0, 0);
@@ -88,14 +88,14 @@ public class Attacker : MonoBehaviour
                     damageMini.GetComponent<Attacker>().isRad = true;
                     damageMini.GetComponent<Attacker>().damageRad = true;
                     damageMini.GetComponent<Attacker>().maxRad = 1;
-                    // Burst damage is stats5lvl times 6, truncated to int.
-                    damageMini.GetComponent<Attacker>().damage = (int)(shooter.GetComponent<TowerInfo>().stats5lvl * 6);
+                    // Burst damage is stats5lvl times 6.
+                    damageMini.GetComponent<Attacker>().damage = shooter.GetComponent<TowerInfo>().stats5lvl * 6;
                     damageMini.GetComponent<Attacker>().startRadius();
                 }
                 else if (shooter != null && shooter.GetComponent<TowerInfo>().elID == 11)
                 {
                     GameObject stanMini = Instantiate(Resources.Load("Prefabs/Attackers/elID_7") as GameObject);
-                    stanMini.transform.position = new Vector3(t.transform.position.x, t.transform.position.y, t.transform.position.z);
+                    stanMini.transform.position = t.position;
                     stanMini.transform.SetParent(shooter.transform);
                     stanMini.transform.localScale = new Vector3(0, 0, 0);
                     stanMini.GetComponent<Attacker>().isRad = true;

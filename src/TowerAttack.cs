@@ -190,8 +190,7 @@ public class TowerAttack : MonoBehaviour
                         if (el4 == null)
                             el4 = Resources.Load("Prefabs/Attackers/elID_4") as GameObject;
                         GameObject eff = Instantiate(el4);
-                        eff.transform.position = new Vector3(gameObject.transform.position.x,
-                            gameObject.transform.position.y, gameObject.transform.position.z);
+                        eff.transform.position = transform.position;
                         eff.transform.SetParent(transform);
                         // Pulse effects start at scale zero and are parented to the tower. maxRad
                         // is taken from the tower's CircleCollider2D, so the pulse grows to the
@@ -226,8 +225,7 @@ public class TowerAttack : MonoBehaviour
                         if (el7 == null)
                             el7 = Resources.Load("Prefabs/Attackers/elID_7") as GameObject;
                         GameObject eff = Instantiate(el7);
-                        eff.transform.position = new Vector3(transform.position.x,
-                            transform.position.y, transform.position.z);
+                        eff.transform.position = transform.position;
                         eff.transform.SetParent(transform);
                         eff.transform.localScale = new Vector3(0f, 0f, 0f);
                         eff.GetComponent<Attacker>().isRad = true;
@@ -243,8 +241,7 @@ public class TowerAttack : MonoBehaviour
                         if (el8 == null)
                             el8 = Resources.Load("Prefabs/Attackers/elID_8") as GameObject;
                         GameObject eff = Instantiate(el8);
-                        eff.transform.position = new Vector3(transform.position.x,
-                            transform.position.y, transform.position.z);
+                        eff.transform.position = transform.position;
                         eff.transform.SetParent(transform);
                         eff.transform.localScale = new Vector3(0f, 0f, 0f);
                         eff.GetComponent<Attacker>().isRad = true;
@@ -262,8 +259,7 @@ public class TowerAttack : MonoBehaviour
                         if (el8 == null)
                             el8 = Resources.Load("Prefabs/Attackers/elID_8") as GameObject;
                         GameObject eff = Instantiate(el8);
-                        eff.transform.position = new Vector3(transform.position.x,
-                            transform.position.y, transform.position.z);
+                        eff.transform.position = transform.position;
                         eff.transform.SetParent(transform);
                         eff.transform.localScale = new Vector3(0f, 0f, 0f);
                         eff.GetComponent<Attacker>().isRad = true;
@@ -341,8 +337,7 @@ public class TowerAttack : MonoBehaviour
                         if (el10 == null)
                             el10 = Resources.Load("Prefabs/Attackers/elID_10") as GameObject;
                         GameObject eff = Instantiate(el10);
-                        eff.transform.position = new Vector3(transform.position.x,
-                            transform.position.y, transform.position.z);
+                        eff.transform.position = transform.position;
                         eff.transform.SetParent(transform);
                         eff.transform.localScale = new Vector3(0f, 0f, 0f);
                         eff.GetComponent<Attacker>().isRad = true;
@@ -395,8 +390,7 @@ public class TowerAttack : MonoBehaviour
                         if (el19 == null)
                             el19 = Resources.Load("Prefabs/Attackers/elID_19") as GameObject;
                         GameObject eff = Instantiate(el19);
-                        eff.transform.position = new Vector3(transform.position.x,
-                            transform.position.y, transform.position.z);
+                        eff.transform.position = transform.position;
                         eff.transform.SetParent(transform);
                         eff.transform.localScale = new Vector3(0f, 0f, 0f);
                         eff.GetComponent<Attacker>().isRad = true;
