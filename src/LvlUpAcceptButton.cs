@@ -10,10 +10,9 @@ public class LvlUpAcceptButton : MonoBehaviour
 		towerInfo.lvlupAnim();
 		FindObjectOfType<TowerBuilder>().destrTF();
 
-		byte prevel = towerInfo.elID;
 		// The first choice gives 2+id*5, so id 1 gives 7. From 7, choices 2 and 3 are swapped
 		// before adding id+1.
-		if (prevel == 0)
+		if (towerInfo.elID == 0)
 		{
 			towerInfo.elID = (byte)(2 + id * 5);
 		}
