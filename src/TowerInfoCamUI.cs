@@ -28,13 +28,13 @@ public class TowerInfoCamUI : MonoBehaviour
         tb.getTowerFound().transform.GetChild(0).GetChild(0).GetChild(0).GetComponent<Image>().color = new Color(1f, 1f, 1f, notenough ? 0.5f : 1f);
         transform.GetChild(1).GetChild(0).GetComponent<Text>().text = vs2;
         transform.GetChild(1).GetChild(1).GetComponent<Text>().text = (vi2 < 1 ? "0" : "") + vi2.ToString("#.#");
-        notenough = ti.getStatsLvlValue(tb.getTI().stats2lvl, 1) > Money.value;
+        notenough = ti.getStatsLvlValue(ti.stats2lvl, 1) > Money.value;
         tb.getTowerFound().transform.GetChild(0).GetChild(1).GetComponent<Image>().color = new Color(1f, 1f, 1f, notenough ? 0.5f : 1f);
         tb.getTowerFound().transform.GetChild(0).GetChild(1).GetChild(0).GetComponent<Image>().color = new Color(1f, 1f, 1f, notenough ? 0.5f : 1f);
         transform.GetChild(2).GetChild(0).GetComponent<Text>().text = vs3;
         transform.GetChild(2).GetChild(1).GetComponent<Text>().text = vi3 + "";
         // Laser length costs five times the normal price, matching stats8LvlUp.
-        notenough = ti.getStatsLvlValue(tb.getTI().getStatsLvl_2(), ti.isLaser() ? 5 : 1) > Money.value;
+        notenough = ti.getStatsLvlValue(ti.getStatsLvl_2(), ti.isLaser() ? 5 : 1) > Money.value;
         tb.getTowerFound().transform.GetChild(0).GetChild(2).GetComponent<Image>().color = new Color(1f,1f,1f,notenough ? 0.5f : 1f);
         tb.getTowerFound().transform.GetChild(0).GetChild(2).GetChild(0).GetComponent<Image>().color = new Color(1f, 1f, 1f, notenough ? 0.5f : 1f);
     }
