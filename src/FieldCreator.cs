@@ -206,8 +206,8 @@ public class FieldCreator : MonoBehaviour
 
         // Road entries are steps relative to spawn: x and y are offsets, and z picks the sprite 0
         // to 7. Spawn (0,3) with steps (1,0),(1,0) gives cells (1,3),(2,3).
-        int hspawnX = spawnX;
-        int hspawnY = spawnY;
+        int roadX = spawnX;
+        int roadY = spawnY;
 
         for (int i = 0; i < road.Count; i++)
         {
@@ -243,14 +243,14 @@ public class FieldCreator : MonoBehaviour
                 sp = "roadDR";
 
 
-            hspawnX += (int)road[i].x;
-            hspawnY += (int)road[i].y;
-            globalPath.Add(new Vector2(hspawnX, hspawnY));
+            roadX += (int)road[i].x;
+            roadY += (int)road[i].y;
+            globalPath.Add(new Vector2(roadX, roadY));
             // Road cells are recorded in globalPath and blocked in the node grid.
-            GON.nodes[hspawnX, hspawnY].walkable = false;
+            GON.nodes[roadX, roadY].walkable = false;
             GameObject street = Instantiate(Resources.Load("Prefabs/OtherTiles/" + sp) as GameObject);
             street.transform.SetParent(transform);
-            street.transform.localPosition = new Vector2((hspawnX << 2) + 2, -(hspawnY << 2) - 2);
+            street.transform.localPosition = new Vector2((roadX << 2) + 2, -(roadY << 2) - 2);
 
             street.transform.localScale = new Vector2(4, 4);
         }
