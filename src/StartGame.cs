@@ -86,7 +86,7 @@ public class StartGame : MonoBehaviour//переход между сценами
             #region map1
             // The first entry is a placeholder; the route actually starts at spawn.
             road.Add(new Vector3(0, 0, 1));//начальное значение не имеет смысла
-            // Example for map 1: starting at spawn (0,3), the steps run right, right, then up.
+            // Example for map 1: starting at spawn (0,3), the steps run right, right, then one row down.
             road.Add(new Vector3(1, 0, 1));
             road.Add(new Vector3(1, 0, 2));
             road.Add(new Vector3(0, 1, 5));
