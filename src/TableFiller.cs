@@ -33,12 +33,11 @@ public class TableFiller : MonoBehaviour//заполняет таблицу ре
         // hides every later record.
         while (PlayerPrefs.HasKey("Wave" + k))//пока есть не прочитанные записи в PlayerPrefs
         {
-            Line l = new Line
+            lines[k] = new Line
             {
                 name = PlayerPrefs.GetString("Name" + k),//создаёт строку
                 waves = PlayerPrefs.GetInt("Wave" + k)
             };
-            lines[k] = l;
             ++k;
         }
         for (int i = 0; i <= k - 1; ++i)//затем сортирует по убыванию количества волн
