@@ -101,7 +101,7 @@ public class TowerInfo : MonoBehaviour
             // Damage grows by the new level times the element multiplier; at level 2 with koef 3
             // that adds 6.
             attack += stats1lvl * getAttackKoef();
-            tb.updateMoneyToLvl(transform.GetComponent<TowerInfo>());
+            tb.updateMoneyToLvl(this);
             // Refresh the panel after spending so the dimmed buttons reflect the new balance.
             ticui.fill(getvs(), getvi(), getvs2(), attackSpeed, getvs_2(), getvi_2());
         }
@@ -114,7 +114,7 @@ public class TowerInfo : MonoBehaviour
             Money.value -= getStatsLvlValue(stats2lvl, 1);
             stats2lvl++;
             attackSpeed += 0.1f * getAttackSpeedKoef();
-            tb.updateMoneyToLvl(transform.GetComponent<TowerInfo>());
+            tb.updateMoneyToLvl(this);
             ticui.fill(getvs(), getvi(), getvs2(), attackSpeed, getvs_2(), getvi_2());
         }
     }
@@ -137,7 +137,7 @@ public class TowerInfo : MonoBehaviour
             // The collider radius is world-scaled by the element factor; radius 16 with koef 0.1
             // gives 1.6.
             transform.GetComponent<CircleCollider2D>().radius = radius * getRadKoef();
-            tb.updateMoneyToLvl(transform.GetComponent<TowerInfo>());
+            tb.updateMoneyToLvl(this);
             StartCoroutine(tb.addRadius(getRadKoef()));
             ticui.fill(getvs(), getvi(), getvs2(), attackSpeed, getvs_2(), getvi_2());
         }
@@ -155,7 +155,7 @@ public class TowerInfo : MonoBehaviour
             stats7lvl++;
             // Recomputed from the level rather than incremented; level 3 gives 0.65 seconds.
             stanDur = 0.5f + stats4lvl*0.05f;
-            tb.updateMoneyToLvl(transform.GetComponent<TowerInfo>());
+            tb.updateMoneyToLvl(this);
             ticui.fill(getvs4(), stanDur, getvs2(), attackSpeed, getvs_2(), getvi_2());
         }
     }
@@ -171,7 +171,7 @@ public class TowerInfo : MonoBehaviour
             stats6lvl++;
             stats7lvl++;
             slowPow = 1f + stats5lvl * 0.1f;
-            tb.updateMoneyToLvl(transform.GetComponent<TowerInfo>());
+            tb.updateMoneyToLvl(this);
             ticui.fill(getvs5(), slowPow, getvs2(), attackSpeed, getvs_2(), getvi_2());
         }
     }
@@ -187,7 +187,7 @@ public class TowerInfo : MonoBehaviour
             stats6lvl++;
             stats7lvl++;
             periodicDamage = 5 + stats6lvl*2;
-            tb.updateMoneyToLvl(transform.GetComponent<TowerInfo>());
+            tb.updateMoneyToLvl(this);
             ticui.fill(getvs6(), periodicDamage, getvs2(), attackSpeed, getvs_2(), getvi_2());
         }
     }
@@ -203,7 +203,7 @@ public class TowerInfo : MonoBehaviour
             stats6lvl++;
             stats7lvl++;
             defReduce = 1 + stats7lvl;
-            tb.updateMoneyToLvl(transform.GetComponent<TowerInfo>());
+            tb.updateMoneyToLvl(this);
             ticui.fill(getvs7(), defReduce, getvs2(), attackSpeed, getvs_2(), getvi_2());
         }
     }
@@ -216,7 +216,7 @@ public class TowerInfo : MonoBehaviour
             // Each laser-length purchase moves the radius level by 5.
             stats3lvl += 5;
             laserRad += 1;
-            tb.updateMoneyToLvl(transform.GetComponent<TowerInfo>());
+            tb.updateMoneyToLvl(this);
             // -1 is passed when no laser children exist, otherwise the stored direction.
             tb.drawLaser(laser == null || laser.transform.childCount <= 0 ? -1 : laserDir);
             ticui.fill(getvs1(), getvi(), getvs2(), attackSpeed, getvs_2(), getvi_2());
@@ -323,7 +323,7 @@ public class TowerInfo : MonoBehaviour
         if (towerLvl < 3)
         {
             curExp += value;
-            if (setSlider && tb.getTI() == transform.GetComponent<TowerInfo>())
+            if (setSlider && tb.getTI() == this)
             {
                 tb.setTowerFoundExp(curExp, expToLvlUp);
             }
